@@ -162,17 +162,18 @@ namespace Game
 
         }
         /// <summary>
-        /// Random.Range with ints excludes the top, so the defaults 1..8 ask 1 to 7 objects.
+        /// Between the minimum and the maximum, both included.
         /// </summary>
         int _RandomNumberAsked = 1;
 
         public override void Enter()
         {
-            _RandomNumberAsked = UnityEngine.Random.Range(_Receiver.MinimumObjectsAskedAtOnce, _Receiver.MaximumObjectsAskedAtOnce);
+            _RandomNumberAsked = UnityEngine.Random.Range(_Receiver.MinimumObjectsAskedAtOnce, _Receiver.MaximumObjectsAskedAtOnce + 1);
+            System.Array.Clear(_Receiver._ObjectsAsked, 0, _Receiver._ObjectsAsked.Length);
 
             for (int i = 0; i < _RandomNumberAsked; i++)
             {
-                // Slots past the count keep their old values; a full factory stores 0.
+                // A full factory stores 0.
                 _Receiver._ObjectsAsked[i] = Game.Director.ObjectFactory.Spawn1Object(_Receiver.SmallObjectPercent);
             }
 
