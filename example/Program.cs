@@ -18,6 +18,7 @@ namespace Example
         const string Commands = "commands: stick P X Y | press P A|X | wait S | scene FRAME|MENU|GAME | launch | newgame | next | pause | resume | exit | quit";
 
         static bool _Quit;
+        static Director _Watched;
 
         static Director Current
         {
@@ -34,24 +35,35 @@ namespace Example
             Application.quitting += () => _Quit = true;
             SceneManager.LoadScene(Existing.FRAME.ToString());
 
-            Director.Engine.GameStarting += (s, e) => Console.WriteLine("event: GameStarting");
-            Director.Engine.GameStarted += (s, e) => Console.WriteLine("event: GameStarted");
-            Director.Engine.GameEnding += (s, e) => Console.WriteLine("event: GameEnding");
-            Director.Engine.GameEnded += (s, e) => Console.WriteLine("event: GameEnded");
-            Director.Scene.ChangingSceneStarted += (s, e) => Console.WriteLine("event: ChangingSceneStarted");
-            Director.Scene.ChangingSceneFinished += (s, e) => Console.WriteLine("event: ChangingSceneFinished");
-
             string line;
             while (!_Quit && (line = Console.ReadLine()) != null)
             {
                 try
                 {
+                    Watch();
                     Execute(line.Split(' ', StringSplitOptions.RemoveEmptyEntries));
                 }
                 catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is ArgumentException || e is InvalidOperationException)
                 {
                     Console.WriteLine(Commands);
                 }
+            }
+        }
+
+        /// <summary>
+        /// Prints the events of the newest Director: loading FRAME again wakes another one.
+        /// </summary>
+        static void Watch()
+        {
+            if (Current != _Watched)
+            {
+                _Watched = Current;
+                Director.Engine.GameStarting += (s, e) => Console.WriteLine("event: GameStarting");
+                Director.Engine.GameStarted += (s, e) => Console.WriteLine("event: GameStarted");
+                Director.Engine.GameEnding += (s, e) => Console.WriteLine("event: GameEnding");
+                Director.Engine.GameEnded += (s, e) => Console.WriteLine("event: GameEnded");
+                Director.Scene.ChangingSceneStarted += (s, e) => Console.WriteLine("event: ChangingSceneStarted");
+                Director.Scene.ChangingSceneFinished += (s, e) => Console.WriteLine("event: ChangingSceneFinished");
             }
         }
 
