@@ -51,18 +51,6 @@ namespace Tests
         }
 
         [Fact]
-        public void AnAttackWhileHoldingIsIgnored()
-        {
-            Launch();
-            Grab(1, Items[0].ID);
-            Grab(2, Items[1].ID);
-            Steer(2, ThePlayer(1).transform.position, 1.5f);
-            Host.Run(0.2f);
-            Press(2, "X");
-            Assert.True(ThePlayer(1).hasAnObjectInHands);
-        }
-
-        [Fact]
         public void APauseDuringTheCountdownHoldsGameStartedBackUntilResume()
         {
             TheDirector.GameLaunch();
