@@ -68,6 +68,9 @@ public class Player : MonoBehaviour
     void OnGameEnding(object sender, System.EventArgs e)
     {
         canMove = false;
+        // Update no longer reads the stick, so the last input is cleared here.
+        _InputHorizontal = 0;
+        _InputVertical = 0;
         if (hasAnObjectInHands)
         {
             DropObject();
@@ -135,7 +138,7 @@ public class Player : MonoBehaviour
         // Deceleration
         _RB2D.velocity = _RB2D.velocity - (_RB2D.velocity * DeccelerationAmplitude * Time.deltaTime);
         // Controlled stop
-        if(_RB2D.velocity.magnitude < 0)
+        if(_RB2D.velocity.magnitude < 0.01f)
         {
             _RB2D.velocity = _RB2D.velocity * 0;
         }
@@ -182,9 +185,9 @@ public class Player : MonoBehaviour
                 hasAnObjectInHands = true;
                 _FJ2D.enabled = true;
                 _FJ2D.connectedBody = _GrabRayHit.rigidbody;
-                // The anchor is the hit point in player space, so the item stays at the spot it
-                // was grabbed.
-                _FJ2D.connectedAnchor = transform.InverseTransformPoint(_GrabRayHit.point);
+                // The connected anchor is the player's position in the item's space, so the item
+                // stays at the spot it was grabbed.
+                _FJ2D.connectedAnchor = _GrabRayHit.transform.InverseTransformPoint(transform.position);
                 _Animator.SetBool("Compteur", true);
             }
         }

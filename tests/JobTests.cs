@@ -159,6 +159,7 @@ namespace Tests
             Launch();
             int[] first = Items.Select(i => i.ID).ToArray();
             Grab(1, first[0]);
+            Stick(2, 1, 0);
             Host.Run(TheDirector.RoundDuration);
             Assert.Equal("GameEnding", Events.Last());
             Assert.False(ThePlayer(1).hasAnObjectInHands);
@@ -166,6 +167,7 @@ namespace Tests
             Stick(1, 1, 0);
             Host.Run(1);
             Assert.Equal(position, (Vector2)ThePlayer(1).transform.position);
+            Assert.True(ThePlayer(2).GetComponent<Rigidbody2D>().velocity.magnitude < 0.1f);
 
             Director.GameNextRound();
             Assert.Equal(new[] { "GameEnding", "GameEnded", "GameStarting" }, Events.Skip(2));
@@ -195,13 +197,17 @@ namespace Tests
         }
 
         [Fact]
-        public void ExitPausesAndStopsTheEngine()
+        public void ExitPausesAndStopsTheEngineAndTheNextLaunchPlaysAWholeRound()
         {
             Launch();
+            Host.Run(TheDirector.RoundDuration / 2);
             Director.GameExit();
             Assert.True(Director.IsPaused);
             Director.GameResume();
             Host.Run(TheDirector.RoundDuration + 1);
+            Assert.Equal("GameStarted", Events.Last());
+            Launch();
+            Host.Run(TheDirector.RoundDuration - 1);
             Assert.Equal("GameStarted", Events.Last());
         }
 

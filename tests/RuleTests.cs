@@ -13,7 +13,7 @@ namespace Tests
     public class RuleTests : World
     {
         [Fact]
-        public void FactoryPicksBigForAProportionOfZeroAndStopsAtItsMaximum()
+        public void FactoryPicksBigForAProportionOfZeroAndStopsAtItsMaximumOrWithEverySpawnerTaken()
         {
             Launch();
             ObjectFactory factory = Director.ObjectFactory;
@@ -21,6 +21,17 @@ namespace Tests
             factory.MaximumObjectsCount = factory._CurrentObjectsCount;
             Assert.Equal(0, factory.Spawn1Object(1));
             Assert.Equal(factory.MaximumObjectsCount, Items.Length);
+
+            factory.MaximumObjectsCount = factory.Spawners.Count + 1;
+            int last = 0;
+            while (factory._CurrentObjectsCount < factory.Spawners.Count)
+            {
+                last = factory.Spawn1Object(1);
+            }
+            Assert.Equal(0, factory.Spawn1Object(1));
+            // Only the previous pick is free.
+            Item(last).Destroy();
+            Assert.NotEqual(0, factory.Spawn1Object(1));
         }
 
         [Fact]

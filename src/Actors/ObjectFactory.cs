@@ -41,9 +41,9 @@ namespace Actors
         // Returns the ID of the object that has been spawned
         public int Spawn1Object(float smallobjectproportion)
         {
-          // At the cap nothing spawns and 0 is returned, which the receiver stores as an already
-          // satisfied slot.
-          if(_CurrentObjectsCount < MaximumObjectsCount)
+          // At the cap, or with every spawner taken, nothing spawns and 0 is returned, which the
+          // receiver stores as an already satisfied slot.
+          if(_CurrentObjectsCount < MaximumObjectsCount && Spawners.Exists(spawner => !spawner.isOccupied))
             {
                 _Random = UnityEngine.Random.value;
 
@@ -72,13 +72,15 @@ namespace Actors
 
         /// <summary>
         /// Retries by recursion until it finds a spawner that is free and differs from the previous
-        /// pick; with fewer than two free spawners it never ends.
+        /// pick; the previous pick is taken again only when no other spawner is free. Needs one
+        /// free spawner.
         /// </summary>
         int ObtainRandomSpawner()
         {
             int RandomSpawner = UnityEngine.Random.Range(0, Spawners.Count);
+            bool AnotherIsFree = Spawners.Exists(spawner => !spawner.isOccupied && spawner != Spawners[_PreviousSpawner]);
 
-            if(RandomSpawner == _PreviousSpawner || Spawners[RandomSpawner].isOccupied)
+            if((RandomSpawner == _PreviousSpawner && AnotherIsFree) || Spawners[RandomSpawner].isOccupied)
             {
                 RandomSpawner = ObtainRandomSpawner();
             }

@@ -17,6 +17,12 @@ namespace Actors
         public override void HasBeenGrabbed()
         {
             isBeingHeld = true;
+            // A slowdown still running stops, so the next drop starts the curve from the beginning.
+            if (_CurrentCompleteStopCoroutine != null)
+            {
+                StopCoroutine(_CurrentCompleteStopCoroutine);
+            }
+            _CurrentTimeBeforeCompleteStop = 0;
         }
 
         public override void HasBeenDropped()

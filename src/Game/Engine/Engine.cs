@@ -22,7 +22,7 @@ namespace Game.Engine
         // Cache state to avoid creating many singleton when charging:
         Disabled _CachedStateDisabled;
         /// <summary>
-        /// States are created once and reused, so fields such as round time persist between pushes.
+        /// States are created once and reused, so their fields persist between pushes.
         /// </summary>
         private States.Disabled CachedStateDisabled
         {
@@ -353,6 +353,8 @@ namespace Game.Engine.States
 
         public override void Enter()
         {
+            // The state is cached, so a round stopped midway must not carry its time over.
+            _CurrentRoundTime = 0;
         }
 
         float _CurrentRoundTime;
