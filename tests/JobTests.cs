@@ -206,9 +206,14 @@ namespace Tests
             Director.GameResume();
             Host.Run(TheDirector.RoundDuration + 1);
             Assert.Equal("GameStarted", Events.Last());
+            TheDirector.GameLaunch();
+            Host.Run(1);
+            Director.GameExit();
+            Director.GameResume();
             Launch();
             Host.Run(TheDirector.RoundDuration - 1);
             Assert.Equal("GameStarted", Events.Last());
+            Assert.Equal(2, Events.Count(e => e == "GameStarted"));
         }
 
         [Fact]

@@ -409,6 +409,7 @@ namespace Game.Engine.States
         }
 
         const float _TimeBeforeStart = 3;
+        UnityEngine.Coroutine _Countdown;
 
         /// <summary>
         /// The countdown runs on the Director, as states are not MonoBehaviours. Resume is needed
@@ -417,12 +418,20 @@ namespace Game.Engine.States
         public override void Enter()
         {
             _Engine.GameIsStarting();
-            Director.StartThisCoroutine(RunCountdown());
+            _Countdown = Director.StartThisCoroutine(RunCountdown());
             Director.GameResume();
         }
 
         public override void Update()
         {
+        }
+
+        /// <summary>
+        /// A stop or a new start during the countdown ends it, so only the latest one plays.
+        /// </summary>
+        public override void Exit()
+        {
+            Director.StopThisCoroutine(_Countdown);
         }
 
         IEnumerator RunCountdown()
