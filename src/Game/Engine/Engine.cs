@@ -368,8 +368,6 @@ namespace Game.Engine.States
             }
             else
             {
-                // Reset before End so a reused instance starts the next round at 0.
-                _CurrentRoundTime = 0;
                 _Engine.End();
             }
         }
